@@ -1,0 +1,30 @@
+using System.Runtime.InteropServices;
+using UnityEngine;
+using UnityEngine.Android;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
+
+
+public class DllImport
+{
+    /// <summary>
+    /// "__Internal" binds to functions linked statically into the iOS player; on other platforms
+    /// the call fails at runtime.
+    /// </summary>
+    [System.Runtime.InteropServices.DllImport ("__Internal")] private static extern string getUDID();
+    [System.Runtime.InteropServices.DllImport ("__Internal")] private static extern void getVersion();
+    
+    public static string GetUdid()
+    {
+        // The identifier comes from native code and is logged as is.
+        var str = getUDID();
+        UnityEngine.Debug.LogWarning("==============get uuid in unity========"+str);
+        return str;
+    }
+
+    public static void getGameVersion()
+    {
+        getVersion();
+    }
+}
