@@ -3,13 +3,14 @@ using UnityEngine;
 public class AdManagerAndriod 
 {
     /// <summary>
-    /// Must be assigned before ShowAds or showInterstitial runs on Android, otherwise the call
-    /// throws.
+    /// The Unity activity, taken by InitSDK on Android before ShowAds or showInterstitial runs.
     /// </summary>
     public static AndroidJavaObject ajo;
     
     public static void InitSDK()
     {
+        if (Application.platform == RuntimePlatform.Android)
+            ajo = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
     }
     
     //Show广告

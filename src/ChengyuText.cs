@@ -2,13 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.Events;
 using System.Threading;
 using System.Net.Sockets;
-using UnityEngine.EventSystems;
 using System;
-using TapjoyUnity;
 
 public class ChengyuText : MonoBehaviour
 {
@@ -1034,7 +1031,8 @@ public class ChengyuText : MonoBehaviour
 
     public void SetDate(int Num)
     {
-        // Same digit-to-sprite mapping as CountNumber, applied to GlodImage.
+        // Same digit-to-sprite mapping as CountNumber, applied to GlodImage; the label keeps the amount.
+        GlodText.text = Num.ToString();
         char[] arr = Num.ToString().ToCharArray();
 
         for (int i = 0; i < arr.Length; i++)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using PlayFab;
-using PlayFab.Json;
 using UnityEngine;
 
 public class DataManager : MonoBehaviour {

@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
 using UnityEngine;
-using UnityEngine.Android;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 

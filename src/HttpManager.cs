@@ -13,12 +13,13 @@ public class CommonConstants
     public static readonly float ENV_SETTING_HTTP_TIMEOUT = 10f;
     public static readonly int ENV_SETTING_HTTP_MAX_CONCURRENT_CONNECT = 3;
     
-    public static readonly string ENV_SETTING_DEV_HTTP_SERVER_ROOT = "http://192.168.0.32:80/customer";
+    // GAME_SERVER_ROOT, where set, replaces the dev server for requests and crash reports alike.
+    public static readonly string ENV_SETTING_DEV_HTTP_SERVER_ROOT = Environment.GetEnvironmentVariable("GAME_SERVER_ROOT") ?? "http://192.168.0.32:80/customer";
     public static readonly string ENV_SETTING_QA_HTTP_SERVER_ROOT = "http://192.168.0.32:80/customer";
     public static readonly string ENV_SETTING_PROD_HTTP_SERVER_ROOT = "http://www.game-server.example";
     public static readonly string ENV_SETTING_PROD_ANDRIUD_HTTP_SERVER_ROOT = "http://www.game-server.example";
 
-    public static readonly string ENV_SETTING_INTERNAL_CRASHREPORT_SERVER = "http://192.168.0.32:80/customer";
+    public static readonly string ENV_SETTING_INTERNAL_CRASHREPORT_SERVER = Environment.GetEnvironmentVariable("GAME_SERVER_ROOT") ?? "http://192.168.0.32:80/customer";
     
     public static string HTTPServerRoot => ENV_SETTING_DEV_HTTP_SERVER_ROOT;
 }

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Receives the ad SDK's callbacks as methods, most with string arguments, and holds the reward and
@@ -311,6 +309,7 @@ public class TapDaqManager : MonoBehaviour
             HttpManager.Instance.SendInBackground(UIURLDefs.GetUserInfo, "post", dict, (json) =>
             {
                 enjoy = LitJson.JsonMapper.ToObject<EnjoyData>(json.ToJson());
+                hasGetEnjoyData = true;
                 int count1 = enjoy.sumAward;
                 // The award is added to the stored "gold" every time a response with a positive
                 // sumAward arrives. For example, gold 100 and sumAward 20 gives 120.
@@ -330,6 +329,7 @@ public class TapDaqManager : MonoBehaviour
                 HttpManager.Instance.SendInBackground(UIURLDefs.GetUserInfo, "post", dict, (json) =>
                 {
                     enjoy = LitJson.JsonMapper.ToObject<EnjoyData>(json.ToJson());
+                    hasGetEnjoyData = true;
                 }, (ecs) =>
                 {
                     UnityEngine.Debug.LogWarning("when  UIURLDefs.GetUserInfo error code :" + ecs);
@@ -347,6 +347,7 @@ public class TapDaqManager : MonoBehaviour
     }
     public void startGetEnjoy()
     {
+        StartCoroutine(getEnjoyInfo());
     }
 
     /// <summary>
