@@ -44,7 +44,8 @@ public class GameServer
         {
             HttpListenerContext context;
             try { context = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
-            lock (records) Answer(context);
+            // A client that went away, as an aborted request does, ends only its own answer.
+            try { lock (records) Answer(context); } catch (HttpListenerException) { }
         }
     }
 
