@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using BestHTTP.Cookies;
 using PlayFab;
 using UnityEngine;
-using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 

@@ -32,7 +32,6 @@ namespace UnityEngine
             pending.Clear();
             QuitRequested = false;
             Time.timeScale = 1;
-            Time.time = 0;
             AudioListener.volume = 1;
             GUI.pressed.Clear();
         }
@@ -46,7 +45,6 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (var item in pending.ToArray())
             {
                 try { item.Key.Wait(); } catch (AggregateException) { }
@@ -85,13 +83,16 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogError((e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).ToString()); }
         }
 
-        internal static object Call(object target, string methodName, params object[] args)
+        internal static MethodInfo Find(object target, string methodName, int argumentCount)
         {
-            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-            object result = null;
-            if (method != null) Guard(() => result = method.Invoke(target, args));
-            return result;
+            return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == argumentCount);
+        }
+
+        internal static void Call(object target, string methodName, params object[] args)
+        {
+            MethodInfo method = Find(target, methodName, args.Length);
+            if (method != null) Guard(() => method.Invoke(target, args));
         }
 
         internal static void Pending(Task task, Action done) { pending.Add(new KeyValuePair<Task, Action>(task, done)); }

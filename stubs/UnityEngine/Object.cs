@@ -26,7 +26,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
@@ -75,8 +74,10 @@ namespace UnityEngine
         // Calls the named method on every script of this object, as UnitySendMessage does.
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (var c in components.OfType<MonoBehaviour>().ToArray())
-                Engine.Call(c, methodName, value == null ? new object[0] : new[] { value });
+            object[] args = value == null ? new object[0] : new[] { value };
+            var receivers = components.OfType<MonoBehaviour>().Where(c => Engine.Find(c, methodName, args.Length) != null).ToArray();
+            if (receivers.Length == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            foreach (var c in receivers) Engine.Call(c, methodName, args);
         }
     }
 
@@ -151,8 +152,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return parentTransform; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public Vector3 position
         {
