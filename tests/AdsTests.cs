@@ -79,6 +79,7 @@ public class AdsTests : Play
     [Fact]
     public void TheInterstitialShowsEveryInterShowCountCallsAfterLoading()
     {
+        Assert.Equal(1, Count("AdUnionSDK.init(com.unity3d.player.UnityPlayer.currentActivity, app-1,"));
         Scene.Send("AdManager_4399", "ShowInterstitial", null);
         Scene.Send("AdManager_4399", "ShowRewardVideo", "revive");
         Assert.Equal(2, Count("toast: 请先初始化"));
