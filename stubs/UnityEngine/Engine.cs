@@ -51,8 +51,7 @@ namespace UnityEngine
                 pending.Remove(item);
                 Guard(item.Value);
             }
-            Behaviour[] scripts = Running();
-            foreach (var b in scripts.Where(b => !b.started)) { b.started = true; Call(b, "Start"); }
+            foreach (var b in Running().Where(b => !b.started)) { b.started = true; Call(b, "Start"); }
             if (Time.timeScale > 0) foreach (var b in Running()) Call(b, "FixedUpdate");
             foreach (var b in Running()) Call(b, "Update");
             foreach (var c in routines.ToArray())
@@ -167,25 +166,24 @@ namespace UnityEngine
             if (go == null)
             {
                 var c = (Component)obj;
-                Sleep(c);
-                Call(c, "OnDestroy");
-                c.destroyed = true;
-                live.Remove(c);
+                Teardown(c);
                 c.gameObject.components.Remove(c);
                 return;
             }
             foreach (var child in go.transform.children.ToArray()) Destroy(child.gameObject);
-            foreach (var c in go.components.ToArray())
-            {
-                if (go.activeInHierarchy) Sleep(c);
-                routines.RemoveAll(r => r.owner == c);
-                Call(c, "OnDestroy");
-                c.destroyed = true;
-                live.Remove(c);
-            }
+            foreach (var c in go.components.ToArray()) Teardown(c);
             go.transform.SetParent(null);
             go.destroyed = true;
             objects.Remove(go);
+        }
+
+        static void Teardown(Component c)
+        {
+            if (c.gameObject.activeInHierarchy) Sleep(c);
+            routines.RemoveAll(r => r.owner == c);
+            Call(c, "OnDestroy");
+            c.destroyed = true;
+            live.Remove(c);
         }
 
         // Copies an object with its children and components; references inside the copied
