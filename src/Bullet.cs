@@ -20,11 +20,11 @@ public class Bullet : MonoBehaviour
     }
 
     /// <summary>
-    /// Every enable sends the object straight back to the pool and hides it, including activation
-    /// inside GetObj.
+    /// Every enable, including activation inside GetObj, sends the object back to the pool and hides
+    /// it two seconds later.
     /// </summary>
     public void OnEnable()
     {
-        AutoRecycle();
+        Invoke("AutoRecycle", 2);
     }
 }

@@ -786,11 +786,11 @@ public class ChengyuText : MonoBehaviour
 
     public void CloneMonster()
     {
-        // random is fixed at 2, so RNumber[2] is shown and then Remove deletes the value 2, not
-        // the element at index 2; RNumber must hold at least three entries.
-        random = 2;
+        // A random entry of the pool is shown and taken out of it, so each monster comes once per
+        // round of the pool.
+        random = UnityEngine.Random.Range(0, RNumber.Count);
         ShowMonster(RNumber[random]);
-        RNumber.Remove(random);
+        RNumber.RemoveAt(random);
         // Refills the pool with every monster index once it is empty.
         if (RNumber.Count == 0)
         {
@@ -905,11 +905,11 @@ public class ChengyuText : MonoBehaviour
             {
                 for (int i = 0; i < NewMonster.Count; i++)
                 {
-                    // Monsters 15 or more units away are frozen and their speed saved; closer ones
-                    // have the attack stopped instead.
+                    // Every monster's speed is saved, so Speed lines up with NewMonster; monsters
+                    // 15 or more units away are frozen, closer ones have the attack stopped instead.
+                    Speed.Add(Monster[NewMonster[i]].GetComponent<Monsters>().Speed);
                     if (Monster[NewMonster[i]].GetComponent<Monsters>().distance >= 15)
                     {
-                        Speed.Add(Monster[NewMonster[i]].GetComponent<Monsters>().Speed);
                         Monster[NewMonster[i]].GetComponent<Monsters>().Speed = 0;
                     }
                     else
@@ -925,9 +925,7 @@ public class ChengyuText : MonoBehaviour
                 {
                     if (Monster[NewMonster[i]].GetComponent<Monsters>().distance >= 15)
                     {
-                        // Speed[i] is indexed by position in NewMonster, while speeds were
-                        // appended only for far monsters, so the two line up only when every
-                        // monster was far on both calls.
+                        // Speed[i] is the speed saved for NewMonster[i] when the game paused.
                         Monster[NewMonster[i]].GetComponent<Monsters>().Speed = Speed[i];
                     }
                     else

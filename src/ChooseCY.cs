@@ -46,8 +46,9 @@ public class ChooseCY : MonoBehaviour
             return;
         }
 
-        // Later clicks fill the first remaining "_" slot from the left, so slots fill in order; if
-        // none is left the text is unchanged.
+        // Later clicks fill the first remaining "_" slot from the left, so slots fill in order; once
+        // none is left the answer is being played out and the click does nothing.
+        if (!ChengyuText.Instance.NewChneg.Exists(t => t.text == "_")) return;
         for (int i = 0; i < ChengyuText.Instance.NewChneg.Count; i++)
         {
             if (ChengyuText.Instance.NewChneg[i].text =="_")

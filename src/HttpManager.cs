@@ -21,7 +21,7 @@ public class CommonConstants
 
     public static readonly string ENV_SETTING_INTERNAL_CRASHREPORT_SERVER = Environment.GetEnvironmentVariable("GAME_SERVER_ROOT") ?? "http://192.168.0.32:80/customer";
     
-    public static string HTTPServerRoot => ENV_SETTING_DEV_HTTP_SERVER_ROOT;
+    public static string HTTPServerRoot => Debug.isDebugBuild ? ENV_SETTING_DEV_HTTP_SERVER_ROOT : Application.platform == RuntimePlatform.Android ? ENV_SETTING_PROD_ANDRIUD_HTTP_SERVER_ROOT : ENV_SETTING_PROD_HTTP_SERVER_ROOT;
 }
 
 

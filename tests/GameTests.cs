@@ -24,8 +24,8 @@ public class GameTests : Play
             if (Slots[i] != '_') Assert.Equal(Game.RightChengYu[i], Slots[i]);
         Assert.Subset(Tiles.ToHashSet(), Hidden.ToHashSet());
         Assert.Equal(Tiles.Length, Tiles.Distinct().Count());
-        Assert.Equal(new[] { 2 }, Game.NewMonster);
-        Assert.True(Monster(2).enabled);
+        Assert.Single(Game.NewMonster);
+        Assert.True(Monster(Game.NewMonster[0]).enabled);
     }
 
     [Fact]
@@ -37,9 +37,12 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void ARightAnswerAttacksThenScoresAndDrawsTheNextIdiom()
+    public void ARightAnswerAttacksOnceThenScoresAndDrawsTheNextIdiom()
     {
         StartRound();
+        Game.Timer = Game.MonsterTime;
+        Engine.Frame();
+        int nearest = Game.NewMonster.Min(), other = Game.NewMonster.Max();
         string[] hidden = Hidden;
         Click(hidden[0]);
         Assert.Equal(1, Slots.Count(c => c == '_'));
@@ -47,11 +50,13 @@ public class GameTests : Play
         Assert.Equal(Game.RightChengYu, Slots);
         Assert.True(Game.PlayerObj.GetComponent<Animator>().GetBool("Attack"));
         Assert.True(Game.PlayerObj.GetComponent<Players>().source.isPlaying);
+        Click(hidden[1]);
+        Assert.Equal(Game.RightChengYu, Slots);
         Run(0.45f);
-        Assert.True(Game.Effects[2].activeSelf);
+        Assert.True(Game.Effects[nearest].activeSelf);
         Run(1f);
-        Assert.Empty(Game.NewMonster);
-        Assert.Equal(Game.Vec[2], Game.Monster[2].transform.position);
+        Assert.Equal(new[] { other }, Game.NewMonster);
+        Assert.Equal(Game.Vec[nearest], Game.Monster[nearest].transform.position);
         Assert.Equal(0, Game.Score);
         Run(0.6f);
         Assert.Equal(10, Game.Score);
@@ -114,23 +119,24 @@ public class GameTests : Play
     public void AMonsterAttacksWithin15UnitsDrainsHealthAndTheRoundIsLostThenRevived()
     {
         StartRound();
-        Assert.True(RunUntil(() => !Monster(2).CanMove));
-        Assert.InRange(Monster(2).distance, 14, 15);
-        Assert.True(Monster(2).animator.GetBool("Attack"));
+        int first = Game.NewMonster[0];
+        Assert.True(RunUntil(() => !Monster(first).CanMove));
+        Assert.InRange(Monster(first).distance, 14, 15);
+        Assert.True(Monster(first).animator.GetBool("Attack"));
         Assert.Equal(1, Game.MonsterActiveNumber);
         Run(1.05f);
-        Assert.False(Monster(2).Effect.activeSelf);
+        Assert.False(Monster(first).Effect.activeSelf);
         Run(0.1f);
-        Assert.True(Monster(2).Effect.activeSelf);
+        Assert.True(Monster(first).Effect.activeSelf);
         Run(0.5f);
-        Assert.True(Monster(2).source.isPlaying);
+        Assert.True(Monster(first).source.isPlaying);
         var health = Game.PlayerObj.GetComponent<Players>().BloodSlider;
         Assert.InRange(health.value, 0.01f, 0.8f);
         Assert.True(RunUntil(() => Game.ResurfencePanel.activeSelf, 3));
         Assert.Equal(0, health.value);
         Run(0.1f);
         Assert.Empty(Game.NewMonster);
-        Assert.Equal(Game.Vec[2], Game.Monster[2].transform.position);
+        Assert.Equal(Game.Vec[first], Game.Monster[first].transform.position);
         Click("NewGameBtn");
         Assert.Equal(1, health.value);
         Assert.False(Game.ResurfencePanel.activeSelf);
@@ -145,6 +151,14 @@ public class GameTests : Play
         Assert.Single(Game.NewMonster);
         Run(0.2f);
         Assert.Equal(2, Game.NewMonster.Count);
+    }
+
+    [Fact]
+    public void EveryMonsterIsSentOnceBeforeAnyComesAgain()
+    {
+        StartRound();
+        for (int i = 1; i < 6; i++) { Game.Timer = Game.MonsterTime; Engine.Frame(); }
+        Assert.Equal(Enumerable.Range(0, 6), Game.NewMonster.OrderBy(m => m));
     }
 
     [Fact]
@@ -163,35 +177,44 @@ public class GameTests : Play
     public void PauseFreezesFarMonstersMutesAndResumes()
     {
         StartRound();
+        Monsters first = Monster(Game.NewMonster[0]);
+        float speed = first.Speed;
         Run(1);
         Click("StopBtn");
         Assert.Equal("ting", Sprite(Game.StopBtn));
-        Assert.Equal(0, Monster(2).Speed);
+        Assert.Equal(0, first.Speed);
         Assert.Equal(0, Game.PlayerObj.GetComponent<Players>().source.volume);
-        float distance = Monster(2).distance;
+        float distance = first.distance;
         Run(1);
-        Assert.Equal(distance, Monster(2).distance);
+        Assert.Equal(distance, first.distance);
         Click("SoundBtn");
         Assert.Equal("shengkai", Sprite(Game.SoundBtn));
         Click("StopBtn");
-        Assert.Equal(3, Monster(2).Speed);
-        Assert.Equal(0.7f, Monster(2).source.volume);
+        Assert.Equal(speed, first.Speed);
+        Assert.Equal(0.7f, first.source.volume);
         Assert.Equal("kai", Sprite(Game.StopBtn));
     }
 
     [Fact]
-    public void PauseStopsNearMonstersAttackingAndResumeRestartsIt()
+    public void PauseStopsNearMonstersAttackingAndResumeRestartsItAndTheFarOnesWalking()
     {
         StartRound();
-        RunUntil(() => Monster(2).Effect.activeSelf);
+        Monsters near = Monster(Game.NewMonster[0]);
+        RunUntil(() => near.Effect.activeSelf);
+        Game.Timer = Game.MonsterTime;
+        Run(0.04f);
+        Monsters far = Monster(Game.NewMonster[1]);
+        float speed = far.Speed;
         Click("StopBtn");
-        Assert.False(Monster(2).Effect.activeSelf);
-        Assert.False(Monster(2).animator.GetBool("Attack"));
+        Assert.False(near.Effect.activeSelf);
+        Assert.False(near.animator.GetBool("Attack"));
+        Assert.Equal(0, far.Speed);
         float health = Game.PlayerObj.GetComponent<Players>().BloodSlider.value;
         Run(1);
         Assert.Equal(health, Game.PlayerObj.GetComponent<Players>().BloodSlider.value);
         Click("StopBtn");
-        Assert.True(Monster(2).Effect.activeSelf);
+        Assert.True(near.Effect.activeSelf);
+        Assert.Equal(speed, far.Speed);
     }
 
     [Fact]

@@ -11,15 +11,18 @@ using Xunit;
 public class LibraryTests : Play
 {
     [Fact]
-    public void TheBulletPoolHandsARecycledBulletOutAgain()
+    public void TheBulletPoolHandsOutABulletThatComesBackTwoSecondsLater()
     {
         var pool = BulletsPool.GetInstance();
         GameObject bullet = pool.GetObj("Bullet");
         Assert.Equal("Bullet", bullet.name);
+        Run(1.9f);
+        Assert.True(bullet.activeSelf);
+        Run(0.2f);
         Assert.False(bullet.activeSelf);
         Assert.Equal(new Vector3(201, -137, -137), bullet.transform.position);
-        pool.RecycleObj(bullet);
         Assert.Same(bullet, pool.GetObj("Bullet"));
+        Assert.True(bullet.activeSelf);
     }
 
     static int Ago(int seconds) { return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - seconds; }

@@ -100,6 +100,20 @@ public class ServerTests : Play
     }
 
     [Fact]
+    public void AReleaseBuildSendsToTheProductionServer()
+    {
+        var root = typeof(HttpManager).GetField("_serverRootUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.Equal("http://127.0.0.1:" + Port + "/customer", root.GetValue(Http));
+        Debug.isDebugBuild = false;
+        try
+        {
+            Restart();
+            Assert.Equal(CommonConstants.ENV_SETTING_PROD_ANDRIUD_HTTP_SERVER_ROOT, root.GetValue(Http));
+        }
+        finally { Debug.isDebugBuild = true; }
+    }
+
+    [Fact]
     public void ACrashReportGoesToTheServerRoot()
     {
         bool sent = false;

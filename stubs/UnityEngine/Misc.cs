@@ -91,6 +91,8 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        // A development build, as the editor is; chosen by the host.
+        public static bool isDebugBuild = true;
     }
 
     public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer }
