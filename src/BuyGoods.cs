@@ -41,9 +41,9 @@ public class BuyGoods : MonoBehaviour
             int Num;
             // Empty or invalid input leaves Num at 0 and shows the quantity prompt.
             int.TryParse(Number.text, out Num);
-            // Example: Num 3, Price 20, Gold 100 passes and leaves 40; large Num can overflow Num
-            // * Price.
-            if (Num > 0 && Num * Price <= Gold)
+            // Example: Num 3, Price 20, Gold 100 passes and leaves 40; the cost is counted in long so
+            // a large Num cannot overflow.
+            if (Num > 0 && (long)Num * Price <= Gold)
             {
                 Gold = Gold - Num * Price;//购买后的金币
                 //保存金币
@@ -51,7 +51,7 @@ public class BuyGoods : MonoBehaviour
                 MySelf.SetActive(false);
             }
             //金币不足
-            else if (Num > 0 && Num * Price > Gold)
+            else if (Num > 0 && (long)Num * Price > Gold)
             {
                 HintText.GetComponent<Text>().text = "您的金币不足";
                 Hint();

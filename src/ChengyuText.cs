@@ -638,7 +638,7 @@ public class ChengyuText : MonoBehaviour
         }
         else
         {
-            PlayerObj.transform.LookAt(PlayerObj.transform.forward);
+            PlayerObj.transform.LookAt(PlayerObj.transform.position + PlayerObj.transform.forward);
         }
         Sound.volume = SoundSlider.value;
         if (Win == true)
