@@ -114,15 +114,17 @@ public class HttpRequest
                             _failedCallback(-3, this);
                         break;
                 }
-
-                if (finishCallback != null)
-                {
-                    finishCallback(this);
-                }
             }
             catch (Exception e)
             {
                 Debug.LogError(e.StackTrace);
+            }
+            finally
+            {
+                if (finishCallback != null)
+                {
+                    finishCallback(this);
+                }
             }
         };
         
