@@ -40,8 +40,7 @@ public class GameTests : Play
     public void ARightAnswerAttacksOnceThenScoresAndDrawsTheNextIdiom()
     {
         StartRound();
-        Game.Timer = Game.MonsterTime;
-        Engine.Frame();
+        SendMonster();
         int nearest = Game.NewMonster.Min(), other = Game.NewMonster.Max();
         string[] hidden = Hidden;
         Click(hidden[0]);
@@ -157,7 +156,7 @@ public class GameTests : Play
     public void EveryMonsterIsSentOnceBeforeAnyComesAgain()
     {
         StartRound();
-        for (int i = 1; i < 6; i++) { Game.Timer = Game.MonsterTime; Engine.Frame(); }
+        for (int i = 1; i < 6; i++) SendMonster();
         Assert.Equal(Enumerable.Range(0, 6), Game.NewMonster.OrderBy(m => m));
     }
 
@@ -201,8 +200,8 @@ public class GameTests : Play
         StartRound();
         Monsters near = Monster(Game.NewMonster[0]);
         RunUntil(() => near.Effect.activeSelf);
-        Game.Timer = Game.MonsterTime;
-        Run(0.04f);
+        SendMonster();
+        Engine.Frame();
         Monsters far = Monster(Game.NewMonster[1]);
         float speed = far.Speed;
         Click("StopBtn");

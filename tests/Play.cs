@@ -73,6 +73,9 @@ public abstract class Play
 
     protected static void StartRound() { Click("StartGameBtn"); Engine.Frame(); }
 
+    // Sends the next monster now, as MonsterTime running out does.
+    protected static void SendMonster() { Game.Timer = Game.MonsterTime; Engine.Frame(); }
+
     // Clicks the hidden characters in order: the right answer.
     protected static void Solve() { foreach (string c in Hidden) Click(c); }
 

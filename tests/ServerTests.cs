@@ -11,6 +11,7 @@ using Xunit;
 public class ServerTests : Play
 {
     static HttpManager Http { get { return HttpManager.Instance; } }
+    static readonly System.Reflection.FieldInfo ServerRoot = typeof(HttpManager).GetField("_serverRootUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
     static Dictionary<string, string> Device()
     {
@@ -70,8 +71,7 @@ public class ServerTests : Play
         Assert.NotEqual("", Http.GetCookie("session"));
         Http.ClearCookie();
         Assert.Equal("", Http.GetCookie("session"));
-        typeof(HttpManager).GetField("_serverRootUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .SetValue(Http, "http://127.0.0.1:1/customer");
+        ServerRoot.SetValue(Http, "http://127.0.0.1:1/customer");
         Http.Send(UIURLDefs.GetUserInfo, "post", Device(), d => codes.Add("succ"), ec => codes.Add("fail " + ec), ec => codes.Add("sysFail " + ec));
         Engine.Frame();
         Assert.Equal("sysFail -1", codes[2]);
@@ -102,13 +102,12 @@ public class ServerTests : Play
     [Fact]
     public void AReleaseBuildSendsToTheProductionServer()
     {
-        var root = typeof(HttpManager).GetField("_serverRootUrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        Assert.Equal("http://127.0.0.1:" + Port + "/customer", root.GetValue(Http));
+        Assert.Equal("http://127.0.0.1:" + Port + "/customer", ServerRoot.GetValue(Http));
         Debug.isDebugBuild = false;
         try
         {
             Restart();
-            Assert.Equal(CommonConstants.ENV_SETTING_PROD_ANDRIUD_HTTP_SERVER_ROOT, root.GetValue(Http));
+            Assert.Equal(CommonConstants.ENV_SETTING_PROD_ANDRIUD_HTTP_SERVER_ROOT, ServerRoot.GetValue(Http));
         }
         finally { Debug.isDebugBuild = true; }
     }
