@@ -60,8 +60,8 @@ public class ChengyuText : MonoBehaviour
     public AudioSource Sound;
     public Slider SoundSlider;
     public int MonsterTab;
-    int RamdomNumberStart;
-    int RamdomNumberEnd;
+    int RandomNumberStart;
+    int RandomNumberEnd;
     public int TadNumber = 1;
     public List<Image> ScoreImage = new List<Image>();
     public List<Image> GlodImage = new List<Image>();
@@ -76,7 +76,7 @@ public class ChengyuText : MonoBehaviour
     public Dictionary<int, GameObject> NewEffect = new Dictionary<int, GameObject>();
     public List<float> Speed = new List<float>();
     public static ChengyuText Instance;
-    Quaternion targetAngels;
+    Quaternion targetAngles;
     float StopTime = 0;
     public float PublicTime = 0;
     int PublicNot;
@@ -233,8 +233,6 @@ public class ChengyuText : MonoBehaviour
         // A stored best score above 200 switches the word list to a different resource file.
         if (PlayerPrefs.GetInt("Score") > 200)
         {
-            // This instance is discarded by the Resources.Load on the next line.
-            ta = new TextAsset();
             ta = Resources.Load("sensitive") as TextAsset;
         }
         else
@@ -273,17 +271,17 @@ public class ChengyuText : MonoBehaviour
         // The upper bound is exclusive, so for a four-character idiom ChengNumber is 0, 1 or 2;
         // case 3 below is never reached by this draw.
         ChengNumber = UnityEngine.Random.Range(0, ChengText.Length - 1);
-        // Below a score of 100 the range is 2..RamdomNumberEnd; because RamdomNumberEnd starts at
+        // Below a score of 100 the range is 2..RandomNumberEnd; because RandomNumberEnd starts at
         // 0 and is only set to 2 in the other branch, Random.Range(2, 0) or (2, 2) returns the
         // lower value, which selects the final else layout in each case.
         if (Score < 100)
         {
-            RamdomNumberStart = 2;
+            RandomNumberStart = 2;
         }
         else if (Score >= 100)
         {
-            RamdomNumberStart = 0;
-            RamdomNumberEnd = 2;
+            RandomNumberStart = 0;
+            RandomNumberEnd = 2;
         }
 
         // ChengNumber is the index of one character kept visible; each branch shows two characters
@@ -341,9 +339,9 @@ public class ChengyuText : MonoBehaviour
 
             case 1:
                
-                // With RamdomNumberStart 0 and RamdomNumberEnd 2 this yields 0 or 1, so the else
+                // With RandomNumberStart 0 and RandomNumberEnd 2 this yields 0 or 1, so the else
                 // layout is chosen only at low scores.
-                TipsNumber1 = UnityEngine.Random.Range(RamdomNumberStart, RamdomNumberEnd);
+                TipsNumber1 = UnityEngine.Random.Range(RandomNumberStart, RandomNumberEnd);
                 if (TipsNumber1 == 0)
                 {
                     NewChneg[1].text = ChengText[ChengNumber].ToString();
@@ -388,7 +386,7 @@ public class ChengyuText : MonoBehaviour
 
             case 2:
                 
-                TipsNumber2 = UnityEngine.Random.Range(RamdomNumberStart, RamdomNumberEnd);
+                TipsNumber2 = UnityEngine.Random.Range(RandomNumberStart, RandomNumberEnd);
                 if (TipsNumber2 == 0)
                 {
                     NewChneg[2].text = ChengText[ChengNumber].ToString();
@@ -434,7 +432,7 @@ public class ChengyuText : MonoBehaviour
 
             case 3:
 
-                TipsNumber3 = UnityEngine.Random.Range(RamdomNumberStart, RamdomNumberEnd);
+                TipsNumber3 = UnityEngine.Random.Range(RandomNumberStart, RandomNumberEnd);
                 if (TipsNumber3 == 0)
                 {
                     NewChneg[3].text = ChengText[ChengNumber].ToString();
@@ -559,7 +557,6 @@ public class ChengyuText : MonoBehaviour
     List<string> ListRandom(List<string> myList)
     {
         System.Random rd = new System.Random();
-        List<string> newList = new List<string>();
         int num = 0;
         string temp = "";
 
@@ -683,15 +680,15 @@ public class ChengyuText : MonoBehaviour
                 PlayerObj.GetComponent<HeroAnimator>().animator.SetBool("Hit", false);
                 DestroyMonster(false);
 
-                // Isf makes the death outcome happen once per game; after 150 s of play the ad
-                // prompt is shown instead of the revive panel. NewGame resets Isf.
-                if (Isf==false&&PublicTime >= 150)
+                // IsDeathAdShown makes the death outcome happen once per game; after 150 s of play the
+                // ad prompt is shown instead of the revive panel. NewGame resets IsDeathAdShown.
+                if (IsDeathAdShown==false&&PublicTime >= 150)
                 {
-                    Isf = true;
+                    IsDeathAdShown = true;
                    DeathAdvertising();
                     return;
                 }
-                else if (Isf == false&&PublicTime < 150)
+                else if (IsDeathAdShown == false&&PublicTime < 150)
                 {
                     ResurfencePanel.SetActive(true);
                 }
@@ -702,12 +699,12 @@ public class ChengyuText : MonoBehaviour
     /// <summary>
     /// Set true once the ad prompt has shown for this death; cleared by NewGame.
     /// </summary>
-    bool Isf = false;
+    bool IsDeathAdShown = false;
 
-    public void RotationDate(int Num1, int Num2, int Num3)
+    public void RotationDate(int x, int y, int z)
     {
-        targetAngels = Quaternion.Euler(Num1, Num2, Num3);
-        PlayerObj.GetComponent<Transform>().eulerAngles = new Vector3(Num1, Num2, Num3);
+        targetAngles = Quaternion.Euler(x, y, z);
+        PlayerObj.GetComponent<Transform>().eulerAngles = new Vector3(x, y, z);
     }
     //清空数据
     public void EmptyDate()
@@ -722,7 +719,7 @@ public class ChengyuText : MonoBehaviour
 
     public void NewGame()
     {
-        Isf = false;
+        IsDeathAdShown = false;
         Win = true;
         timebool = true;
         // Clears tiles and the used-idiom list before LoadTXT so a new puzzle starts from empty
@@ -768,7 +765,6 @@ public class ChengyuText : MonoBehaviour
     public void RandomNumber(List<int> myList)
     {
         System.Random rd = new System.Random();
-        List<int> newList = new List<int>();
         int num = 0;
         int temp = 0;
 
@@ -801,28 +797,28 @@ public class ChengyuText : MonoBehaviour
         }
     }
 
-    public void ShowMonster(int t)
+    public void ShowMonster(int index)
     {
-        NewMonster.Add(t);
+        NewMonster.Add(index);
         // Monster index 2 moves at speed 3, all others at 2.
-        if (t == 2)
+        if (index == 2)
         {
-            Monster[t].GetComponent<Monsters>().Speed = 3;
+            Monster[index].GetComponent<Monsters>().Speed = 3;
         }
         else
         {
-            Monster[t].GetComponent<Monsters>().Speed = 2;
+            Monster[index].GetComponent<Monsters>().Speed = 2;
         }
 
-        Monster[t].GetComponent<Monsters>().CanMove = true;
-        Monster[t].GetComponent<Monsters>().enabled = true;
+        Monster[index].GetComponent<Monsters>().CanMove = true;
+        Monster[index].GetComponent<Monsters>().enabled = true;
     }
 
-    public void HeroEffect(bool tr)
+    public void HeroEffect(bool strike)
     {
         if (NewMonster.Count > 0)
         {
-            if (tr == true)
+            if (strike == true)
             {
                 // The effect targets the lowest-index active monster, the same one the hero faces
                 // in Update.
@@ -846,11 +842,11 @@ public class ChengyuText : MonoBehaviour
         }
     }
 
-    public void DestroyMonster(bool tr)
+    public void DestroyMonster(bool targetOnly)
     {
         if (NewMonster.Count > 0)
         {
-            if (tr == true)
+            if (targetOnly == true)
             {
                 int Num = NewMonster[0];
                 for (int i = 0; i < NewMonster.Count; i++)
@@ -897,11 +893,11 @@ public class ChengyuText : MonoBehaviour
         }
     }
 
-    public void StopAttack(bool tr)
+    public void StopAttack(bool pause)
     {
         if (NewMonster.Count > 0)
         {
-            if (tr == true)
+            if (pause == true)
             {
                 for (int i = 0; i < NewMonster.Count; i++)
                 {
@@ -971,9 +967,9 @@ public class ChengyuText : MonoBehaviour
 
 
     }
-    public void LocadBtnText(string name, string str)
+    public void LocadBtnText(string name, string prefabName)
     {
-        GameObject obj = Instantiate(Resources.Load(str)) as GameObject;
+        GameObject obj = Instantiate(Resources.Load(prefabName)) as GameObject;
         obj.name = name;
         obj.transform.SetParent(BtnText.transform);
         obj.transform.localPosition = Vector3.zero;
