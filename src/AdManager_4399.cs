@@ -28,7 +28,7 @@ public class AdManager_4399 : MonoBehaviour
     public bool IsShowBanner;
 
     public int InterShowCount;
-    private int IsShowInter;
+    private int interCallCount;
 
     private void Awake()
     {
@@ -53,8 +53,7 @@ public class AdManager_4399 : MonoBehaviour
     {
         Debug.Log("======InitSDK=========");
         AndroidJavaClass AndroidProxy_AU = new AndroidJavaClass("com.mob4399.adunion.AdUnionSDK");
-        string appId = AppId;
-        AndroidProxy_AU.CallStatic("init", adContext.GetActivity(), appId, new OnAuInitListenerProxy());
+        AndroidProxy_AU.CallStatic("init", adContext.GetActivity(), AppId, new OnAuInitListenerProxy());
     }
 
     /// <summary>
@@ -104,7 +103,7 @@ public class AdManager_4399 : MonoBehaviour
 
         LogUtils.print("加载开屏广告");
         Debug.Log("====加载开屏广告====");
-        var Splash = new AdUnionSplash(SplashId);
+        new AdUnionSplash(SplashId);
 
     }
     /// <summary>
@@ -127,11 +126,11 @@ public class AdManager_4399 : MonoBehaviour
             ToastUtils.showToast("请先初始化");
             return;
         }
-        IsShowInter ++;
-        if (IsShowInter >= InterShowCount)
+        interCallCount ++;
+        if (interCallCount >= InterShowCount)
         {
             interstitial.show();
-            IsShowInter = 0;
+            interCallCount = 0;
         }
 
     }
@@ -167,7 +166,7 @@ public class AdManager_4399 : MonoBehaviour
         VideoShowFail.RemoveAllListeners();
         VideoShowFail.AddListener(() =>
         {
-            ShowVideoFialReward(VideoType);
+            ShowVideoFailReward(VideoType);
         });
         rewardVideo.show();
         
@@ -184,7 +183,7 @@ public class AdManager_4399 : MonoBehaviour
     /// <summary>
     /// 观看视频失败回调
     /// </summary>
-    private void ShowVideoFialReward(string VideoType)
+    private void ShowVideoFailReward(string VideoType)
     {
         Time.timeScale = 1;
         Debug.Log("=====视频失败====" + VideoType);

@@ -120,14 +120,14 @@ public class ChooseCY : MonoBehaviour
         // gives +6; for example 5 becomes 9.
         if (ChengyuText.Instance.Score % 100 == 0)
         {
-            string name = ChengyuText.Instance.GlodText.text;//获取当前的金币
+            string goldText = ChengyuText.Instance.GlodText.text;//获取当前的金币
             // An empty gold label counts as zero gold; any other non-numeric text makes int.Parse
             // throw.
-            if (name == "")
+            if (goldText == "")
             {
-                name = "0";
+                goldText = "0";
             }
-            int glod = int.Parse(name);//处理为整数
+            int glod = int.Parse(goldText);//处理为整数
 
             if (glod < 4)
             {

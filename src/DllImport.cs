@@ -16,9 +16,9 @@ public class DllImport
     public static string GetUdid()
     {
         // The identifier comes from native code and is logged as is.
-        var str = getUDID();
-        UnityEngine.Debug.LogWarning("==============get uuid in unity========"+str);
-        return str;
+        var udid = getUDID();
+        UnityEngine.Debug.LogWarning("==============get uuid in unity========"+udid);
+        return udid;
     }
 
     public static void getGameVersion()

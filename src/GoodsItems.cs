@@ -6,13 +6,13 @@ public class GoodsItems : MonoBehaviour
     public Image Icon;//图标
     public int Id;//标识
     public int Price;//金币价格
-    string PrefadSprite;
+    string SpriteName;
     //初始化
     public void Date(int ID, string sprite,int price)
     {
         Price = price;
         Id = ID;
-        PrefadSprite = sprite;
+        SpriteName = sprite;
         Icon.sprite = Resources.Load("对应的名字", typeof(Sprite)) as Sprite;
     }
 
@@ -22,7 +22,7 @@ public class GoodsItems : MonoBehaviour
     /// </summary>
     public void OnClickBtn()
     {
-        ChengyuText.Instance.BuyPanel.GetComponent<BuyGoods>().Date(Id, PrefadSprite, Price);
+        ChengyuText.Instance.BuyPanel.GetComponent<BuyGoods>().Date(Id, SpriteName, Price);
         ChengyuText.Instance.BuyPanel.SetActive(true);
     }
 

@@ -23,7 +23,7 @@ public class TapDaqManager : MonoBehaviour
     private const string CAPPED_ID = "free-credits";
     public const int CAPPED_VIDEO_MAX_STACK = 3;
     public const int CAPPED_VIDEO_PERIOD = 1200;
-    private float checkVideoAvailabiltyTimer;
+    private float checkVideoAvailabilityTimer;
     public bool hasBeenWatchingAdWithoutIntermission;
     public bool hasFailed;
     public static TapDaqManager inst;
@@ -101,8 +101,7 @@ public class TapDaqManager : MonoBehaviour
         isWatchingAd = false;
         isWatchingAdCapped = false;
         isWatchingAdMerchantItem = false;
-        int state2 = Convert.ToInt32(state);
-        switch (state2)
+        switch (Convert.ToInt32(state))
         {
             // Exactly one reward flag is set, chosen by whichever Prepare method ran last through
             // wasTheVideoCapped and wasTheVideoMerchantItem.
@@ -238,7 +237,7 @@ public class TapDaqManager : MonoBehaviour
     {
         if (!Globals.hasInitAds)
         {
-            checkVideoAvailabiltyTimer = 0f;
+            checkVideoAvailabilityTimer = 0f;
             inst = this;
             isLoadingRewardedVideo = false;
             isWatchingAd = false;
@@ -269,8 +268,7 @@ public class TapDaqManager : MonoBehaviour
     public void waiter()
     {
         Debug.Log("当前几分钟" + min);
-        string min1 = min.ToString();
-        updateEveryDayTask(min1);
+        updateEveryDayTask(min.ToString());
     }
     /// <summary>
     /// The merchant-item reward is consumed only when no other reward flag is pending. Each
@@ -287,8 +285,8 @@ public class TapDaqManager : MonoBehaviour
 
     public void getGameVerion(string version)
     {
-        PlayfabManager.GameVersion gameVerion = JsonConvert.DeserializeObject<PlayfabManager.GameVersion>(version);
-        Cheats.version = gameVerion.version;
+        PlayfabManager.GameVersion gameVersion = JsonConvert.DeserializeObject<PlayfabManager.GameVersion>(version);
+        Cheats.version = gameVersion.version;
         Cheats.isGetVersion = true;
         Debug.Log("======Cheats.version=======" + Cheats.version);
     }
@@ -310,16 +308,16 @@ public class TapDaqManager : MonoBehaviour
             {
                 enjoy = LitJson.JsonMapper.ToObject<EnjoyData>(json.ToJson());
                 hasGetEnjoyData = true;
-                int count1 = enjoy.sumAward;
+                int award = enjoy.sumAward;
                 // The award is added to the stored "gold" every time a response with a positive
                 // sumAward arrives. For example, gold 100 and sumAward 20 gives 120.
-                if (count1 > 0)
+                if (award > 0)
                 {
                     isaw = true;
-                    this.count = count1;
-                    int toyl = UnityEngine.PlayerPrefs.GetInt("gold", 0);
-                    toyl = toyl + count1;
-                    UnityEngine.PlayerPrefs.SetInt("gold", toyl);
+                    this.count = award;
+                    int gold = UnityEngine.PlayerPrefs.GetInt("gold", 0);
+                    gold = gold + award;
+                    UnityEngine.PlayerPrefs.SetInt("gold", gold);
                 }
             }, (ec) =>
             {
