@@ -33,7 +33,7 @@ public class HttpManager : MonoBehaviour
         FloatPop = 1
     }
 
-    public int maxRequest = 3;
+    public int maxRequest = CommonConstants.ENV_SETTING_HTTP_MAX_CONCURRENT_CONNECT;
     private List<HttpRequest> onRequestQueue = new List<HttpRequest>();
     private List<HttpRequest> waitQueue = new List<HttpRequest>();
     private string _serverRootUrl = CommonConstants.HTTPServerRoot;
@@ -117,7 +117,7 @@ public class HttpManager : MonoBehaviour
 	 * @param successCallback 请求成功回调 . 可选, 回调参数是LitJSON生成的动态对象
 	 * @param failedCallback 请求失败回调 , 可选， 回调参数是请求返回的status（详见http://zh.wikipedia.org/wiki/HTTP%E7%8A%B6%E6%80%81%E7%A0%81#2xx.EF.BC.9A.E6.88.90.E5.8A.9F 里的HTTP_Status-Code）
 	 */
-	private static System.Int32 _uniqueId = 0;
+	private static int _uniqueId = 0;
 	public static float timeOut = 15f;
 	private int SendData(string url, string method, Dictionary<string, string> requestParameters, Action<JsonData> succ, Action<int> fail, Action<int> sysFail,bool isBackground=false)
 	{

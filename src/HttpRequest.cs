@@ -22,7 +22,7 @@ public class HttpRequest
 	// 成功回调接口
 	private Action<string, HttpRequest, HTTPResponse> _successCallback;
 	// 失败回调接口
-	private Action<Int32, HttpRequest> _failedCallback;
+	private Action<int, HttpRequest> _failedCallback;
 	
 	private HTTPRequest _request;
 
@@ -198,7 +198,7 @@ public class HttpRequest
         StringBuilder sb = new StringBuilder();
         for (int i = 0; i < bytes.Length; ++i)
         {
-            sb.Append(baseString.Substring(15 & ((int)bytes[i] >> 4), 1));
+            sb.Append(baseString.Substring(15 & (bytes[i] >> 4), 1));
             sb.Append(baseString[bytes[i] & 0x0f]);
         }
 
