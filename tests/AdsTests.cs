@@ -6,7 +6,7 @@ namespace Tests;
 
 using Xunit;
 
-// Jobs 10, 11, 15 and 16: the rewarded video's callbacks, the region check, AdUnion ads and iOS.
+// The rewarded video's callbacks, the region check, AdUnion ads and iOS.
 public class AdsTests : Play
 {
     int Count(string logged) { return Regex.Matches(Log.ToString(), Regex.Escape(logged)).Count; }

@@ -7,7 +7,7 @@ namespace Tests;
 
 using Xunit;
 
-// Jobs 1 to 9: the quiz, gold, monsters and health, pause and sound, menu, settings, shop, FCm image.
+// The quiz, gold, monsters and health, pause and sound, menu, settings, shop, FCm image.
 public class GameTests : Play
 {
     static string[] List(string name) { return File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", name + ".txt")).Split(','); }

@@ -7,7 +7,7 @@ namespace Tests;
 
 using Xunit;
 
-// Jobs 17 and 18: the pool, the clock helpers and the small library pieces.
+// The pool, the clock helpers and the small library pieces.
 public class LibraryTests : Play
 {
     [Fact]

@@ -7,7 +7,7 @@ namespace Tests;
 
 using Xunit;
 
-// Jobs 12, 13 and 14: PlayFab, the game server's calls through HttpManager, the game version.
+// PlayFab, the game server's calls through HttpManager, the game version.
 public class ServerTests : Play
 {
     static HttpManager Http { get { return HttpManager.Instance; } }
