@@ -72,7 +72,7 @@ public class ChooseCY : MonoBehaviour
                 ChengyuText.Instance.PlayerObj.GetComponent<Players>().PlaySound();
 
                 // The 0.4 s delay lets the attack animation start before the effect is launched.
-                StartCoroutine(Stop());
+                StartCoroutine(LaunchEffect());
 
             }
             
@@ -93,7 +93,7 @@ public class ChooseCY : MonoBehaviour
     }
 
 
-    IEnumerator Stop()
+    IEnumerator LaunchEffect()
     {
         yield return new WaitForSeconds(0.4f);
         ChengyuText.Instance.HeroEffect(true);
